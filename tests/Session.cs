@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine's state is global, so the tests take turns.
@@ -17,5 +19,11 @@ public abstract class Session
         return output.ToString();
     }
 
+    // From the splash through the title to the store.
+    protected static string Store(params string[] commands) =>
+        Play(new[] { "wait 5.1", "TitleScreen.StartGame", "wait 0.1" }.Concat(commands).ToArray());
+
     protected static Vector3 At(string name) => GameObject.Find(name).transform.position;
+
+    protected static Text Text(string name) => GameObject.Find(name).GetComponent<Text>();
 }
