@@ -21,20 +21,22 @@ public static class Program
     {
         Engine.Out = output;
         Engine.Begin(Scenes.BuildOrder);
-        for (var line = input.ReadLine(); line != null; line = input.ReadLine())
+        for (var line = input.ReadLine(); line != null; line = input.ReadLine()) Do(line.Trim());
+    }
+
+    public static void Do(string line)
+    {
+        try
         {
-            try
-            {
-                Do(line.Trim());
-            }
-            catch (Exception e)
-            {
-                output.WriteLine("can't carry out \"" + line.Trim() + "\": " + (e.InnerException ?? e).Message);
-            }
+            Carry(line);
+        }
+        catch (Exception e)
+        {
+            Engine.Out.WriteLine("can't carry out \"" + line + "\": " + (e.InnerException ?? e).Message);
         }
     }
 
-    static void Do(string line)
+    static void Carry(string line)
     {
         var words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
