@@ -36,12 +36,7 @@ public static class Scenes
     static T Make<T>(string name, GameObject parent = null, float x = 0, float y = 0) where T : Component, new() =>
         Make(name, parent, x, y).AddComponent<T>();
 
-    static Text Label(string name, GameObject parent, float x = 0, float y = 0, string text = "")
-    {
-        var label = Make<Text>(name, parent, x, y);
-        label.text = text;
-        return label;
-    }
+    static Text Label(string name, GameObject parent, float x = 0, float y = 0) => Make<Text>(name, parent, x, y);
 
     static GameObject Hidden(GameObject hidden)
     {
