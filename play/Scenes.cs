@@ -38,6 +38,14 @@ public static class Scenes
 
     static Text Label(string name, GameObject parent, float x = 0, float y = 0) => Make<Text>(name, parent, x, y);
 
+    static GameObject MainCamera(float y = 0)
+    {
+        var camera = Make("Main Camera", null, 0, y);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        return camera;
+    }
+
     static GameObject Hidden(GameObject hidden)
     {
         hidden.SetActive(false);
@@ -69,10 +77,7 @@ public static class Scenes
 
     static void BuildStore()
     {
-        var camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        var store = camera.AddComponent<StoreControl>();
+        var store = MainCamera().AddComponent<StoreControl>();
         var canvas = Make("Canvas");
         store.selectText = Label("Select Text", canvas, 0, 200);
         store.coinsObj = Label("Coins", canvas, 300, 200);
@@ -149,15 +154,13 @@ public static class Scenes
         var explosion = Timed(Make("Explosion"), 0.5f);
         explosion.tag = "Bullet";
         explosion.layer = BulletLayer;
-        explosion.AddComponent<Collider2D>().isTrigger = true;
-        explosion.GetComponent<Collider2D>().size = new Vector2(2, 2);
+        var blast = explosion.AddComponent<Collider2D>();
+        blast.isTrigger = true;
+        blast.size = new Vector2(2, 2);
         explosion.AddComponent<BulletCollision>().dmg = 2;
         Engine.Prefab(explosion);
 
-        var camera = Make("Main Camera", null, 0, 2);
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        var follow = camera.AddComponent<CameraFollow>();
+        var follow = MainCamera(2).AddComponent<CameraFollow>();
         follow.range = new Vector2(2, 0);
         follow.minBorder = -10;
         follow.maxBorder = 10;

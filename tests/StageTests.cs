@@ -20,11 +20,11 @@ public class StageTests : Session
     public void MoveWalksAndTurnsAndOnlyItsOwnStopStopsIt()
     {
         Stage("ButtonControl.Move -1", "wait 1", "ButtonControl.Stop 1", "wait 0.1");
-        Assert.InRange(GameObject.Find("Player").GetComponent<Rigidbody2D>().velocity.x, -5.01f, -4.9f);
+        Assert.InRange(Player.GetComponent<Rigidbody2D>().velocity.x, -5.01f, -4.9f);
         Assert.Equal(-1, GameObject.Find("Sprite").transform.localScale.x);
         Assert.True(Player.transform.Find("Sprite").GetComponent<Animator>().bools["Run"]);
         Then("ButtonControl.Stop -1", "wait 1");
-        Assert.InRange(GameObject.Find("Player").GetComponent<Rigidbody2D>().velocity.x, -0.1f, 0);
+        Assert.InRange(Player.GetComponent<Rigidbody2D>().velocity.x, -0.1f, 0);
     }
 
     [Fact]

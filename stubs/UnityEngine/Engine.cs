@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static int level;
         static readonly List<(MonoBehaviour owner, IEnumerator routine, double until, int frame)> routines = new();
         static readonly List<GameObject> doomed = new List<GameObject>();
-        static readonly Dictionary<(Type, string), MethodInfo> messages = new();
+        static readonly Dictionary<(Type, string), (MethodInfo method, bool takesArgument)> messages = new();
         static int pendingLevel = -1, frame;
         static double time;
         static bool building;
@@ -134,11 +134,14 @@ namespace UnityEngine
         internal static object Send(MonoBehaviour b, string message, params object[] args)
         {
             var key = (b.GetType(), message);
-            if (!messages.TryGetValue(key, out var method))
-                messages[key] = method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (!messages.TryGetValue(key, out var found))
+            {
+                var method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                messages[key] = found = (method, method?.GetParameters().Length > 0);
+            }
             try
             {
-                return method?.Invoke(b, method.GetParameters().Length == 0 ? null : args);
+                return found.method?.Invoke(b, found.takesArgument ? args : null);
             }
             catch (TargetInvocationException e)
             {

@@ -56,8 +56,9 @@ namespace UnityEngine
         // An object first activated in a running scene wakes its scripts at once.
         public void SetActive(bool value)
         {
+            var waking = value && !activeSelf;
             activeSelf = value;
-            if (value) Engine.Wake(this);
+            if (waking) Engine.Wake(this);
         }
 
         public static GameObject Find(string name) => Engine.Live().FirstOrDefault(g => g.name == name);
