@@ -247,6 +247,8 @@ public class EnemyControl : MonoBehaviour
 			float skeletonScaleX = -sprite.localScale.x/Mathf.Abs(sprite.localScale.x);
 			newSkelet.localScale=new Vector3( skeletonScaleX, newSkelet.localScale.y, newSkelet.localScale.z);
 			Destroy(gameObject);
+			// Destroy waits for the end of the frame: a second physics step in it must not count the kill again.
+			enabled=false;
 		}
 		
 		if(player!=null)

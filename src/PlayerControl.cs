@@ -175,6 +175,8 @@ public class PlayerControl : MonoBehaviour
             deathScale.x = -sprite.localScale.x / Mathf.Abs(sprite.localScale.x);
             deathParticles.transform.localScale = deathScale;
             Destroy(this.gameObject);
+            // Destroy waits for the end of the frame: a second physics step in it must not die again.
+            this.enabled = false;
         }
 
         if (shield)

@@ -97,11 +97,12 @@ public class StoreControl : MonoBehaviour
 	{
 		coinsObj.text = coins.ToString();
 		
-		// Holding C wipes all saved progress every frame it is held, then resets coins.
+		// Holding C wipes all saved progress every frame it is held, then resets coins and gadgets.
 		if(Input.GetKey (KeyCode.C))
 		{
 			PlayerPrefs.DeleteAll();
 			coins = 0;
+			healthPacks = shields = jetpacks = ghosts = 0;
 		}
 		
 		// Coins are written every frame, so any change to the coins field is persisted.

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,8 +44,15 @@ public class CombatTests : Session
     [Fact]
     public void AKillAddsTheScoreSpawnsAnotherAndLeavesASkeletonFacingTheOtherWay()
     {
+        PlayerPrefs.SetInt("Weapon", 1);
         Stage("wait 5");
-        var enemy = Kill();
+        var enemy = Aim();
+        var health = typeof(EnemyControl).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance);
+        Then("ButtonControl.Fire");
+        Until(() => (float)health.GetValue(enemy.GetComponent<EnemyControl>()) <= 0);
+        // A frame slower than the physics rate runs FixedUpdate twice before the dead enemy is gone.
+        Engine.StepsPerFrame = 2;
+        Then("ButtonControl.StopFire", "wait 0.04");
         Assert.False(enemy);
         Assert.Equal(10, Spawner.score);
         Assert.Equal(10, PlayerPrefs.GetInt("Score"));
@@ -58,8 +66,13 @@ public class CombatTests : Session
         PlayerPrefs.SetInt("Highscore", 5);
         Stage("wait 5");
         Kill();
-        Until(() => !GameObject.Find("Player"));
-        Assert.NotEmpty(Clones("Skeleton"));
+        Until(() => Player.health <= 0);
+        var skeletons = Clones("Skeleton").Length;
+        Engine.StepsPerFrame = 2;
+        Then("wait 0.04");
+        Engine.StepsPerFrame = 1;
+        Assert.Null(GameObject.Find("Player"));
+        Assert.Equal(skeletons + 1, Clones("Skeleton").Length);
         Assert.Equal(0, GameObject.Find("Health Fill").GetComponent<Image>().fillAmount);
         Then("wait 1.6");
         Assert.Equal("Game Over Menu", Application.loadedLevelName);

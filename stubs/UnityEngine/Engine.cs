@@ -14,6 +14,8 @@ namespace UnityEngine
     public static class Engine
     {
         public const float Step = 0.02f;
+        // Fixed steps in each frame: more than one when frames come slower than the physics rate.
+        public static int StepsPerFrame = 1;
         public static TextWriter Out = Console.Out;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
@@ -36,6 +38,7 @@ namespace UnityEngine
             keys.Clear();
             Physics2D.touching.Clear();
             Time.timeScale = 1;
+            StepsPerFrame = 1;
             time = frame = 0;
             scenes = buildOrder;
             Load(0);
@@ -65,13 +68,13 @@ namespace UnityEngine
                 if (Send(b, "Start") is IEnumerator routine) Run(b, routine);
             }
             var dt = Step * Time.timeScale;
-            if (dt > 0)
+            for (var step = 0; dt > 0 && step < StepsPerFrame; step++)
             {
                 foreach (var b in Scripts(true)) Send(b, "FixedUpdate");
                 Physics2D.Simulate();
             }
             foreach (var b in Scripts(true)) Send(b, "Update");
-            time += dt;
+            time += dt * StepsPerFrame;
             foreach (var r in routines.ToList())
                 if (r.frame < frame && time >= r.until - 1e-6)
                 {
