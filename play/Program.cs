@@ -44,7 +44,7 @@ public static class Program
         if (words[0] == "wait")
         {
             var seconds = float.Parse(argument, CultureInfo.InvariantCulture);
-            for (var i = 0; i < Math.Round(seconds / (Engine.Step * Engine.StepsPerFrame)); i++) Engine.Frame();
+            for (var i = 0; i < Math.Round(seconds / Engine.Step); i++) Engine.Frame();
         }
         else if (words[0] == "press" || words[0] == "release") Engine.Press(Enum.Parse<KeyCode>(argument), words[0] == "press");
         else if (words[0] == "show") Show();

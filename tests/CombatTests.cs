@@ -50,9 +50,8 @@ public class CombatTests : Session
         var health = typeof(EnemyControl).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance);
         Then("ButtonControl.Fire");
         Until(() => (float)health.GetValue(enemy.GetComponent<EnemyControl>()) <= 0);
-        // A frame slower than the physics rate runs FixedUpdate twice before the dead enemy is gone.
-        Engine.StepsPerFrame = 2;
-        Then("ButtonControl.StopFire", "wait 0.04");
+        Then("ButtonControl.StopFire");
+        SlowFrame();
         Assert.False(enemy);
         Assert.Equal(10, Spawner.score);
         Assert.Equal(10, PlayerPrefs.GetInt("Score"));
@@ -68,9 +67,7 @@ public class CombatTests : Session
         Kill();
         Until(() => Player.health <= 0);
         var skeletons = Clones("Skeleton").Length;
-        Engine.StepsPerFrame = 2;
-        Then("wait 0.04");
-        Engine.StepsPerFrame = 1;
+        SlowFrame();
         Assert.Null(GameObject.Find("Player"));
         Assert.Equal(skeletons + 1, Clones("Skeleton").Length);
         Assert.Equal(0, GameObject.Find("Health Fill").GetComponent<Image>().fillAmount);

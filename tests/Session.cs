@@ -41,6 +41,14 @@ public abstract class Session
         for (var i = 0; i < 3000 && !condition(); i++) Then("wait 0.02");
     }
 
+    // One frame slower than the physics rate: FixedUpdate runs twice before the frame ends.
+    protected static void SlowFrame()
+    {
+        Engine.StepsPerFrame = 2;
+        Engine.Frame();
+        Engine.StepsPerFrame = 1;
+    }
+
     protected static GameObject[] Clones(string name) => Engine.Live().Where(g => g.name == name + "(Clone)").ToArray();
 
     protected static PlayerControl Player => GameObject.Find("Player").GetComponent<PlayerControl>();
