@@ -38,13 +38,13 @@ public class CameraFollow : MonoBehaviour
 					// that edge.
 					if(target.position.x>transform.position.x+range.x)
 					{
-						transform.position=( transform.position=new Vector3(target.position.x-range.x, transform.position.y, transform.position.z) );
+						transform.position=new Vector3(target.position.x-range.x, transform.position.y, transform.position.z);
 					}
 					else
 					{
 						if(target.position.x<transform.position.x-range.x)
 						{
-							transform.position=( transform.position=new Vector3(target.position.x+range.x, transform.position.y, transform.position.z) );
+							transform.position=new Vector3(target.position.x+range.x, transform.position.y, transform.position.z);
 						}
 					}
 				}

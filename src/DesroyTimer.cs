@@ -19,7 +19,7 @@ public class DesroyTimer : MonoBehaviour
 		{
 			Vector3 angles=transform.eulerAngles;
 			// Lays the skeleton on its side, ±90° by facing.
-			angles.z=(90*transform.localScale.x);
+			angles.z=90*transform.localScale.x;
 			transform.eulerAngles=angles;
 		}
 		

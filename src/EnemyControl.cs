@@ -38,7 +38,6 @@ public class EnemyControl : MonoBehaviour
 	
 	public EnemyControl()
 	{
-		float initialDir = -1;
 		walkSpeed=5.0F;
 		walkDamp=0.1F;
 		bulletSpeed=500;
@@ -50,7 +49,7 @@ public class EnemyControl : MonoBehaviour
 		fireRange=5.0F;
 		groundDist=0.5F;
 		fireCircleTime=0.1F;
-		dir=((int)initialDir);
+		dir=-1;
 		hitStateHash=Animator.StringToHash("Base Layer.Hit");
 	}
 	
@@ -59,13 +58,11 @@ public class EnemyControl : MonoBehaviour
 		// Health stays 1 until 0.05 s into Start, so an early hit of dmg 1 already kills.
 		health=1.0F;
 		sprite=transform.Find("Sprite");
-		animator=(sprite.gameObject.GetComponent<Animator>() as Animator);
+		animator=sprite.gameObject.GetComponent<Animator>();
 	}
 	
 	public virtual IEnumerator Start()
 	{
-		float right = 1;
-		float left = -1;
 		range=Random.Range(minRange,maxRange);
 		
 		if(GameObject.FindWithTag("Player")!=null)
@@ -76,13 +73,13 @@ public class EnemyControl : MonoBehaviour
 			{
 				if(player.position.x>transform.position.x)
 				{
-					dir=((int)right);
+					dir=1;
 				}
 				else
 				{
 					if(player.position.x<transform.position.x)
 					{
-						dir=((int)left);
+						dir=-1;
 					}
 				}
 			}
@@ -91,7 +88,7 @@ public class EnemyControl : MonoBehaviour
 		yield return new WaitForSeconds(0.05F);
 		health=maxHealth;
 		// Each enemy walks at 75–100% of the set speed: 5 gives 3.75 to 5.
-		walkSpeed=Random.Range((walkSpeed*0.75F),walkSpeed);
+		walkSpeed=Random.Range(walkSpeed*0.75F,walkSpeed);
 		yield return new WaitForSeconds(fireTime);
 		// First shot comes no sooner than 0.05 s plus fireTime after spawn.
 		canFire=true;
@@ -99,28 +96,25 @@ public class EnemyControl : MonoBehaviour
 	
 	public virtual void FixedUpdate()
 	{
-		float right = 1;
-		float left = -1;
-		
 		if(GameObject.FindWithTag("Player")!=null)
 		{
 			player=GameObject.FindGameObjectsWithTag("Player")[0].transform;
 			
 			if(player!=null)
 			{
-				if(Mathf.Abs((player.position.x-transform.position.x))>range)
+				if(Mathf.Abs(player.position.x-transform.position.x)>range)
 				{
 					if(dir==0)
 					{
 						if(player.position.x>transform.position.x)
 						{
-							dir=((int)right);
+							dir=1;
 						}
 						else
 						{
 							if(player.position.x<transform.position.x)
 							{
-								dir=((int)left);
+								dir=-1;
 							}
 						}
 					}
@@ -131,13 +125,13 @@ public class EnemyControl : MonoBehaviour
 						{
 							if(player.position.x>transform.position.x)
 							{
-								dir=((int)right);
+								dir=1;
 							}
 							else
 							{
 								if(player.position.x<transform.position.x)
 								{
-									dir=((int)left);
+									dir=-1;
 								}
 							}
 						}
@@ -157,19 +151,19 @@ public class EnemyControl : MonoBehaviour
 						{
 							if(player==null)
 							{
-								dir=((int)left);
+								dir=-1;
 							}
 							else
 							{
 								if(player.position.x>transform.position.x)
 								{
-									dir=((int)right);
+									dir=1;
 								}
 								else
 								{
 									if(player.position.x<transform.position.x)
 									{
-										dir=((int)left);
+										dir=-1;
 									}
 								}
 							}
@@ -179,7 +173,7 @@ public class EnemyControl : MonoBehaviour
 			}
 			else
 			{
-				dir=((int)left);
+				dir=-1;
 			}
 		}
 		else
@@ -188,10 +182,10 @@ public class EnemyControl : MonoBehaviour
 		}
 		
 		// Eases toward the target speed: from 0 toward 5 with walkDamp 0.1 gives 0.5, then 0.95.
-		float velocityX = Mathf.Lerp(GetComponent<Rigidbody2D>().velocity.x, (walkSpeed*dir), walkDamp);
+		float velocityX = Mathf.Lerp(GetComponent<Rigidbody2D>().velocity.x, walkSpeed*dir, walkDamp);
 		GetComponent<Rigidbody2D>().velocity=new Vector2(velocityX, GetComponent<Rigidbody2D>().velocity.y);
 		
-		if(((bool)Physics2D.Raycast(transform.position, (-transform.up), groundDist, (int) groundLayer)))
+		if(Physics2D.Raycast(transform.position, -transform.up, groundDist, groundLayer))
 		{
 			isGrounded=true;
 		}
@@ -203,7 +197,7 @@ public class EnemyControl : MonoBehaviour
 		if(dir!=0)
 		{
 			// Sign of the sprite x scale is the facing; Fire and the skeleton read it.
-			float facingX = (dir*Mathf.Abs(sprite.localScale.x));
+			float facingX = dir*Mathf.Abs(sprite.localScale.x);
 			sprite.localScale=new Vector3( facingX, sprite.localScale.y, sprite.localScale.z);
 			
 			if(isGrounded)
@@ -239,7 +233,7 @@ public class EnemyControl : MonoBehaviour
 		// pref.
 		if(health<=0)
 		{
-			GameObject.Find("Canvas").GetComponent<EnemySpawner>().score=((int)(GameObject.Find("Canvas").GetComponent<EnemySpawner>().score+score));
+			GameObject.Find("Canvas").GetComponent<EnemySpawner>().score=(int)(GameObject.Find("Canvas").GetComponent<EnemySpawner>().score+score);
 			PlayerPrefs.SetInt("Score",GameObject.Find("Canvas").GetComponent<EnemySpawner>().score);
 			GameObject.Find("Canvas").GetComponent<EnemySpawner>().Spawn();
 			Transform newSkelet=(Transform)Instantiate(skeleton,transform.position,Quaternion.identity);
@@ -315,13 +309,13 @@ public class EnemyControl : MonoBehaviour
 			bullet.GetComponent<Rigidbody2D>().AddForce(transform.right*sprite.localScale.x*bulletSpeed);
 			// Keeps the bullet's size but takes the facing sign, which BulletCollision's canSpeed
 			// push reads.
-			float scale=(sprite.localScale.x/Mathf.Abs(sprite.localScale.x)*bulletScale);
+			float scale=sprite.localScale.x/Mathf.Abs(sprite.localScale.x)*bulletScale;
 			bullet.localScale=new Vector3( scale, bullet.localScale.y, bullet.localScale.z);
 			fireCircle.SetActive(true);
 			Instantiate(fireSound,transform.position,Quaternion.identity);
 			yield return new WaitForSeconds(fireCircleTime);
 			fireCircle.SetActive(false);
-			yield return new WaitForSeconds((fireTime-fireCircleTime));
+			yield return new WaitForSeconds(fireTime-fireCircleTime);
 			canFire=true;
 		}
 	}

@@ -355,7 +355,7 @@ public class PlayerControl : MonoBehaviour
             var bulletScale = bullet.localScale.x;
             // The bullet's x scale takes the sprite's facing sign, so it points the way the player
             // faces.
-            bullet.localScale = bullet.localScale = new Vector3((sprite.localScale.x / Mathf.Abs(sprite.localScale.x)) * bulletScale, bullet.localScale.y, bullet.localScale.z);
+            bullet.localScale = new Vector3((sprite.localScale.x / Mathf.Abs(sprite.localScale.x)) * bulletScale, bullet.localScale.y, bullet.localScale.z);
 
             yield return new WaitForSeconds(fireTime);
 
