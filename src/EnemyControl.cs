@@ -236,10 +236,10 @@ public class EnemyControl : MonoBehaviour
 			GameObject.Find("Canvas").GetComponent<EnemySpawner>().score=(int)(GameObject.Find("Canvas").GetComponent<EnemySpawner>().score+score);
 			PlayerPrefs.SetInt("Score",GameObject.Find("Canvas").GetComponent<EnemySpawner>().score);
 			GameObject.Find("Canvas").GetComponent<EnemySpawner>().Spawn();
-			Transform newSkelet=(Transform)Instantiate(skeleton,transform.position,Quaternion.identity);
+			Transform newSkeleton=(Transform)Instantiate(skeleton,transform.position,Quaternion.identity);
 			// Skeleton takes the opposite sign at unit size: sprite x -2 gives 1.
 			float skeletonScaleX = -sprite.localScale.x/Mathf.Abs(sprite.localScale.x);
-			newSkelet.localScale=new Vector3( skeletonScaleX, newSkelet.localScale.y, newSkelet.localScale.z);
+			newSkeleton.localScale=new Vector3( skeletonScaleX, newSkeleton.localScale.y, newSkeleton.localScale.z);
 			Destroy(gameObject);
 			// Destroy waits for the end of the frame: a second physics step in it must not count the kill again.
 			enabled=false;

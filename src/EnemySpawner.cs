@@ -312,16 +312,16 @@ public class EnemySpawner : MonoBehaviour {
 		float thisScore = 0;
 		float thisHealth = 0;
 		float thisSpeed = 0;
-		Transform sP  = null;
+		Transform spawnPoint = null;
 		// Picks one of the two helicopters as the spawn point with roughly equal odds.
 		float rng = Random.Range (0, 100);
 
 		if(rng < 50) {
-			sP = helicopter;
+			spawnPoint = helicopter;
 		}
 
 		if(rng >= 50) {
-			sP = helicopter2;
+			spawnPoint = helicopter2;
 		}
 
 		//pick the enemy stats for the current score
@@ -346,7 +346,7 @@ public class EnemySpawner : MonoBehaviour {
 		}
 		// If score matches no band, for example below the first threshold, the enemy spawns with
 		// null sprite and zero score, health and speed.
-		var enemy = (Transform)Instantiate(enemyPrefabs[0], sP.position, Quaternion.identity);
+		var enemy = (Transform)Instantiate(enemyPrefabs[0], spawnPoint.position, Quaternion.identity);
 		enemy.Find("Sprite").GetComponent<SpriteRenderer>().sprite = thisSprite;
 		enemy.gameObject.GetComponent<EnemyControl>().score = thisScore;
 		enemy.gameObject.GetComponent<EnemyControl>().maxHealth = thisHealth;

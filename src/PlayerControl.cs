@@ -127,7 +127,7 @@ public class PlayerControl : MonoBehaviour
                     fire = false;
         }
 
-        Transform deathParticles;
+        Transform newSkeleton;
 
         var velocity = this.GetComponent<Rigidbody2D>().velocity;
         // Eases horizontal speed towards walkSpeed * dir. With walkDamp 0.1, speed 0 and target 5,
@@ -168,12 +168,12 @@ public class PlayerControl : MonoBehaviour
         {
             health = 0;
             healthBar.fillAmount = 0;
-            deathParticles = (Transform)Instantiate(skeleton, this.transform.position, Quaternion.identity);
-            var deathScale = deathParticles.transform.localScale;
+            newSkeleton = (Transform)Instantiate(skeleton, this.transform.position, Quaternion.identity);
+            var deathScale = newSkeleton.localScale;
             // Makes a unit sign (+1 or -1) from the sprite's facing. The skeleton gets the
             // opposite sign.
             deathScale.x = -sprite.localScale.x / Mathf.Abs(sprite.localScale.x);
-            deathParticles.transform.localScale = deathScale;
+            newSkeleton.localScale = deathScale;
             Destroy(this.gameObject);
             // Destroy waits for the end of the frame: a second physics step in it must not die again.
             this.enabled = false;
