@@ -82,7 +82,7 @@ public class EnemySpawner : MonoBehaviour {
 		startCoins = PlayerPrefs.GetInt ("Coins");
 		coinsT = PlayerPrefs.GetInt ("Coins");
 		score = 0;
-		coinsObj.text = (coins).ToString ();
+		coinsObj.text = coins.ToString ();
 
 		healthPacks = PlayerPrefs.GetInt ("Health Packs");
 		shields = PlayerPrefs.GetInt ("Shields");
@@ -219,14 +219,14 @@ public class EnemySpawner : MonoBehaviour {
 			coinsT = startCoins;
 		}
 
-		scoreObj.text = (scoreT).ToString ();
+		scoreObj.text = scoreT.ToString ();
 
 
 		// Coins are always rebuilt from the coins at scene start plus the score converted, so they
 		// never compound. With coinsToScore 2, starting coins 100 and score 35 this gives 170.
 		coinsAdd = (int) (score * coinsToScore);
 		coins = startCoins + coinsAdd;
-		coinsObj.text = (coinsT).ToString ();
+		coinsObj.text = coinsT.ToString ();
 		// Written every frame, so coins earned so far persist even if the scene is left without
 		// reaching GameOver.
 		PlayerPrefs.SetInt("Coins", coins);
@@ -234,10 +234,10 @@ public class EnemySpawner : MonoBehaviour {
 		PlayerPrefs.SetInt("Health Packs", healthPacks);
 		PlayerPrefs.SetInt("Shields", shields);
 
-		hPNumberText.text = (healthPacks).ToString();
-		shNumberText.text = (shields).ToString();
-		jPNumberText.text = (jetpacks).ToString();
-		gHNumberText.text = (ghosts).ToString();
+		hPNumberText.text = healthPacks.ToString();
+		shNumberText.text = shields.ToString();
+		jPNumberText.text = jetpacks.ToString();
+		gHNumberText.text = ghosts.ToString();
 
 		//check high score
 		if(PlayerPrefs.GetInt("First HighScore") == 1) {
@@ -298,10 +298,10 @@ public class EnemySpawner : MonoBehaviour {
 		isWeapons = !isWeapons;
 	}
 
-	public virtual IEnumerator Spawning (object spawnTime)
+	public virtual IEnumerator Spawning (float spawnTime)
 	{
 		isSpawning = true;
-		yield return new WaitForSeconds ((float)spawnTime);
+		yield return new WaitForSeconds (spawnTime);
 		Spawn ();
 		isSpawning = false;
 	}

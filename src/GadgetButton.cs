@@ -12,12 +12,12 @@ public class GadgetButton : MonoBehaviour {
 
 	public virtual void Awake ()
 	{
-		priceText.text = "$" + (price).ToString ();
+		priceText.text = "$" + price.ToString ();
 	}
 
 	public virtual void Update ()
 	{
-		priceText.text = "$" + (price).ToString ();
+		priceText.text = "$" + price.ToString ();
 
 		// Needs a StoreControl on the main camera; recoloured each frame so it follows spending.
 		if (Camera.main.gameObject.GetComponent<StoreControl>().coins >= price) {

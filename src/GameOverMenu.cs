@@ -13,9 +13,9 @@ public class GameOverMenu : MonoBehaviour {
 	{
 		// Shows the saved values, then clears Score and the new-record flag so they do not carry
 		// into the next run.
-		scoreObj.text = "Your Score: " + (PlayerPrefs.GetInt ("Score")).ToString ();
-		highScoreObj.text = (PlayerPrefs.GetInt ("Highscore")).ToString ();
-		coins.text = (PlayerPrefs.GetInt ("Coins")).ToString();
+		scoreObj.text = "Your Score: " + PlayerPrefs.GetInt ("Score").ToString ();
+		highScoreObj.text = PlayerPrefs.GetInt ("Highscore").ToString ();
+		coins.text = PlayerPrefs.GetInt ("Coins").ToString();
 		PlayerPrefs.SetInt ("Score", 0);
 
 		if(PlayerPrefs.GetInt("New Highscore") == 1) {
