@@ -259,7 +259,7 @@ public class StoreControl : MonoBehaviour
         {
             otherMsgText.text = "You don't have enough money to buy a " + myName + "!";
 
-            if (myName == "Ghost") otherMsgText.text = "You don't have enough money to buy a " + "Ghost Power!";
+            if (myName == "Ghost") otherMsgText.text = "You don't have enough money to buy a Ghost Power!";
 
             otherMsg.SetActive(true);
         }
